@@ -92,7 +92,7 @@ namespace RalsaRio.CommonModule
         {
             try
             {
-                string sourceName = strFromPath.Substring(strFromPath.LastIndexOf(@"\") + 1, strFromPath.Length - strFromPath.LastIndexOf(@"\") - 1);
+                string sourceName = new DirectoryInfo(strFromPath).Name;
 
                 if (!Directory.Exists(strToPath + @"\" + sourceName))
                 {
@@ -105,7 +105,7 @@ namespace RalsaRio.CommonModule
 
                 for (int i = 0; i < FileList.Length; i++)
                 {
-                    string fileStr = FileList[i].Substring(FileList[i].LastIndexOf(@"\") + 1, FileList[i].Length - FileList[i].LastIndexOf(@"\") - 1);
+                    string fileStr = Path.GetFileName(FileList[i]);
                     try
                     {
                         //根据目标文件，删除被移目标文件（即删除当前文件夹中已经存在的文件，以便转移过来的文件进行替换）
@@ -123,7 +123,7 @@ namespace RalsaRio.CommonModule
                 DirectoryInfo[] objSubDirect = new DirectoryInfo(strFromPath).GetDirectories();
                 for (int i = 0; i < objSubDirect.Length; i++)
                 {
-                    MoveFolder(strFromPath + @"\" + objSubDirect[i].ToString(), strToPath + @"\" + sourceName);
+                    MoveFolder(strFromPath + @"\" + objSubDirect[i].Name, strToPath + @"\" + sourceName);
                 }
 
             }
