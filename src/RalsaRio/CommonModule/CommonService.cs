@@ -314,7 +314,7 @@ namespace RalsaRio.CommonModule
             string outStr = "";
             byte[] bytes = md5.ComputeHash(Encoding.GetEncoding("UTF-8").GetBytes(text));
             for (int i = 0; i < bytes.Length; i++)
-                outStr += bytes[i].ToString("X");
+                outStr += bytes[i].ToString("X2");
             return outStr;
         }
         #endregion
