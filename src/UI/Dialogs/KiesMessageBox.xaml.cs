@@ -39,6 +39,13 @@ namespace CommonModule.UI.Dialogs
 			KiesMessageBoxVM kmbvm = this.DataContext as KiesMessageBoxVM;
 			if (kmbvm != null)
 			{
+				// Only the buttons that MessageBoxButton names are shown.
+				MessageBoxButton button = kmbvm.MessageBoxButton;
+				ui_buttonOk.Visibility = (button == MessageBoxButton.OK || button == MessageBoxButton.OKCancel) ? Visibility.Visible : Visibility.Collapsed;
+				ui_buttonYes.Visibility = (button == MessageBoxButton.YesNo || button == MessageBoxButton.YesNoCancel) ? Visibility.Visible : Visibility.Collapsed;
+				ui_buttonNo.Visibility = ui_buttonYes.Visibility;
+				ui_buttonCancel.Visibility = (button == MessageBoxButton.OKCancel || button == MessageBoxButton.YesNoCancel) ? Visibility.Visible : Visibility.Collapsed;
+
 				switch (kmbvm.MessageBoxResult)
 				{
 					case MessageBoxResult.Cancel: ui_buttonCancel.Focus(); break;
@@ -81,6 +88,18 @@ namespace CommonModule.UI.Dialogs
 			}
 		}
 
+		/// <summary>
+		/// A button's Tag holds its result, which Show returns once the dialog closes.
+		/// </summary>
+		private void Button_Click(object sender, RoutedEventArgs e)
+		{
+			KiesMessageBoxVM kmbvm = this.DataContext as KiesMessageBoxVM;
+			if (kmbvm != null)
+			{
+				kmbvm.MessageBoxResult = (MessageBoxResult)((Button)sender).Tag;
+			}
+			this.Close();
+		}
 
 		public static MessageBoxResult Show(string messageBoxText)
 		{
