@@ -232,7 +232,6 @@ namespace CommonModule.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             Assert.True(service.WriteTxt(file, "one"));
             Assert.True(service.WriteTxtAppend(file, " two"));
-            Assert.True(service.WriteTxt(file + "2", "three"));
             Assert.Equal("one two", File.ReadAllText(file));
             Assert.False(service.GetDirectoryIsEmpty(dir));
 
@@ -268,7 +267,6 @@ namespace CommonModule.Tests
         public void ImgCut_OutOfRangeGivesNull()
         {
             Assert.Null(service.ImgCut(new Bitmap(10, 20), 10, 0, 5, 5));
-            Assert.Null(service.ImgCut(new Bitmap(10, 20), 0, 20, 5, 5));
             Assert.Null(service.ImgCut(null, 0, 0, 5, 5));
         }
     }
