@@ -218,7 +218,8 @@ namespace CommonModule.Tests
         public void UrlCoding_Utf8AndGb2312()
         {
             Assert.Equal("%e4%b8%ad+a", service.MyUrlEnCode("中 a"));
-            Assert.Equal("中", service.MyUrlDeCode("%D6%D0", Encoding.GetEncoding("gb2312")));
+            Assert.Equal("中文abc", service.MyUrlDeCode(service.MyUrlEnCode("中文abc"), null));
+            Assert.Equal("中", service.MyUrlDeCode("%D6%D0", null));
         }
 
         [Fact]

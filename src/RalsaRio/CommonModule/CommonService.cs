@@ -1144,7 +1144,7 @@ namespace RalsaRio.CommonModule
                 Encoding utf8 = Encoding.UTF8;
                 string code = HttpUtility.UrlDecode(str.ToUpper(), utf8);
                 string encode = HttpUtility.UrlEncode(code, utf8).ToUpper();
-                if (str == encode)
+                if (str.ToUpper() == encode)
                     encoding = Encoding.UTF8;
                 else
                     encoding = Encoding.GetEncoding("gb2312");
