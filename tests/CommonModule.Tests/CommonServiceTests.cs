@@ -179,13 +179,14 @@ namespace CommonModule.Tests
         [Fact]
         public void CreateTable_ColumnsRequiredAndKeys()
         {
-            DataTable table = service.CreateTable("t", "id Int32 REQUIRED, name string, total Decimal id*2", "id");
+            DataTable table = service.CreateTable("t", "id Int32 REQUIRED, name string, total Decimal id*2, n Int32 DEFAULT 5", "id");
 
             Assert.Equal(typeof(int), table.Columns["id"].DataType);
             Assert.False(table.Columns["id"].AllowDBNull);
             Assert.True(table.Columns["name"].AllowDBNull);
             Assert.Equal(typeof(string), table.Columns["name"].DataType);
             Assert.Equal("id*2", table.Columns["total"].Expression);
+            Assert.Equal(5, table.NewRow()["n"]);
             Assert.Equal(new[] { table.Columns["id"] }, table.PrimaryKey);
         }
 
@@ -212,6 +213,7 @@ namespace CommonModule.Tests
             Assert.Equal("中", query["CITY"]);
             Assert.Null(query["flag"]);
             Assert.Equal("%E4%B8%AD", service.GetQueryString("a=%E4%B8%AD", null, false)["a"]);
+            Assert.Equal("1", service.GetQueryString("a=1&", null, false)["a"]);
         }
 
         [Fact]
@@ -251,10 +253,12 @@ namespace CommonModule.Tests
         [Fact]
         public void Images_ScaleCutAndSave()
         {
-            Assert.Equal(new Size(5, 10), service.ImgScale(new Bitmap(10, 20), 0.5).Size);
+            Bitmap source = new Bitmap(10, 20);
+            Assert.Equal(new Size(5, 10), service.ImgScale(source, 0.5).Size);
+            Assert.Equal(new Size(4, 4), service.ImgScaleCut(source, 2, 16, 36, 4, 4).Size);
+            Assert.Equal(10, source.Width);
             Assert.Equal(new Size(10, 20), service.ImgScale(new Bitmap(10, 20), 1).Size);
             Assert.Equal(new Size(8, 3), service.ImgCut(new Bitmap(10, 20), 2, 17, 50, 50).Size);
-            Assert.Equal(new Size(4, 4), service.ImgScaleCut(new Bitmap(10, 20), 2, 16, 36, 4, 4).Size);
 
             string path = Path.Combine(dir, "out.jpg");
             Assert.True(service.SaveImg(new Bitmap(10, 20), 80, path));

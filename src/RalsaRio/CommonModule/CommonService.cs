@@ -779,6 +779,11 @@ namespace RalsaRio.CommonModule
                         column = table.Columns.Add(sections[0].Trim(), System.Type.GetType("System." + sections[1].Trim(), true, true));
                         column.AllowDBNull = false;
                     }
+                    else if (temp.ToUpper().StartsWith("DEFAULT "))
+                    {
+                        column = table.Columns.Add(sections[0].Trim(), System.Type.GetType("System." + sections[1].Trim(), true, true));
+                        column.DefaultValue = temp.Substring(8).Trim();
+                    }
                     else
                     {
                         column = table.Columns.Add(sections[0].Trim(), System.Type.GetType("System." + sections[1].Trim(), true, true), temp);
@@ -1041,11 +1046,11 @@ namespace RalsaRio.CommonModule
                 number = BitConverter.ToInt32(randomBytes, 0) & int.MaxValue;
                 if (number % 2 == 0)
                 {
-                    code = (char)('0' + (char)(number % 10));
+                    code = (char)('0' + (char)(number / 2 % 10));
                 }
                 else
                 {
-                    code = (char)('A' + (char)(number % 26));
+                    code = (char)('A' + (char)(number / 2 % 26));
                 }
                 tenpCode = tenpCode + code.ToString();
             }
@@ -1129,7 +1134,7 @@ namespace RalsaRio.CommonModule
                     }
                     if ((i == (count - 1)) && (queryString[i] == '&'))
                     {
-                        result[key] = string.Empty;
+                        result[string.Empty] = string.Empty;
                     }
                 }
             }
@@ -1205,7 +1210,6 @@ namespace RalsaRio.CommonModule
             }
             finally
             {
-                image.Dispose();
                 g.Dispose();
             }
         }
@@ -1274,8 +1278,10 @@ namespace RalsaRio.CommonModule
 		/// <returns></returns>
         public Image ImgScaleCut(Image image, double multiple, int StartX, int StartY, int iWidth, int iHeight)
         {
-            Image Scale = ImgScale(image, multiple);
-            return ImgCut(Scale, StartX, StartY, iWidth, iHeight);
+            using (Image Scale = ImgScale(image, multiple))
+            {
+                return ImgCut(Scale, StartX, StartY, iWidth, iHeight);
+            }
         }
         #endregion
 
