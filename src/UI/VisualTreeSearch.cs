@@ -103,10 +103,10 @@ public class VisualTreeSearch
         if ( element.GetType() == type )
         {
             // The property is looked up by name on the runtime type. The element matches only when
-            // its value Equals valueToCompare.
+            // its value Equals valueToCompare; a missing property or a null value is skipped.
             PropertyInfo pp = element.GetType().GetProperty( propertyName );
-            object value = pp.GetValue( element, null );
-            if ( value.Equals( valueToCompare ) )
+            object value = pp == null ? null : pp.GetValue( element, null );
+            if ( value != null && value.Equals( valueToCompare ) )
                 return element;
         }
 

@@ -29,6 +29,11 @@ public partial class WaitProgress : UserControl
                 Storyboard sb = (depObj as WaitProgress).sb;
                 (sb.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[0].KeyTime = KeyTime.FromTimeSpan(new TimeSpan(0));
                 (sb.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[1].KeyTime = KeyTime.FromTimeSpan(new TimeSpan((long)((double)args.NewValue / 2 * 10000000L)));
+
+                // Restarts the animation so the new timing takes effect, unless IsBeginStroyBoard
+                // stopped it.
+                if ((depObj as WaitProgress).IsBeginStroyBoard == System.Windows.Visibility.Visible)
+                    sb.Begin();
             }
         }
     }
@@ -80,11 +85,14 @@ public partial class WaitProgress : UserControl
     private void WaitProgress_Unloaded(object sender, RoutedEventArgs e)
     {
         sb.Stop();
+        // Loaded starts the storyboard again when the control is loaded again.
+        this.Loaded += WaitProgress_Loaded;
     }
 
     private void WaitProgress_Loaded(object sender, RoutedEventArgs e)
     {
-        // Runs only once, so the storyboard is built for the first load only.
+        // Runs once per load, as Unloaded hooks it up again. The storyboard is built on the first
+        // load only.
         this.Loaded -= WaitProgress_Loaded;
         Indicator.Width = IndicatorWidth;
 
@@ -120,7 +128,9 @@ public partial class WaitProgress : UserControl
             sb.RepeatBehavior = RepeatBehavior.Forever;
         }
 
-        sb.Begin();
+        // IsBeginStroyBoard may have stopped it before the storyboard existed.
+        if (IsBeginStroyBoard == System.Windows.Visibility.Visible)
+            sb.Begin();
     }
 
     private void WaitProgress_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -171,7 +181,7 @@ public partial class WaitProgress : UserControl
     private static void OnIsBeginStroyBoardChanged(DependencyObject dobj, DependencyPropertyChangedEventArgs e)
     {
         // Runs later on the application dispatcher. If the storyboard is not built yet by then,
-        // nothing happens.
+        // nothing happens here, and Loaded reads the value when it builds it.
         System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render,
             new Action(() =>
             {

@@ -15,7 +15,7 @@ public partial class KiesNotifyBox : Window
 {   
     #region ===== Properties =====
     /// <summary>
-    /// One shared window. Show replaces it whenever it is not loaded.
+    /// One shared window. Show replaces it whenever it is not shown.
     /// </summary>
     private static KiesNotifyBox _Instance;
     private static KiesNotifyBox Instance
@@ -244,9 +244,9 @@ public partial class KiesNotifyBox : Window
     public static bool Show( string message, string caption, TimeSpan time, Action action )
     {
         bool result = false;
-        // A closed window cannot be shown again, so a window that is not loaded is replaced by a
-        // new one.
-        if ( !Instance.IsLoaded )
+        // A closed window cannot be shown again, so a window that is not shown is replaced by a
+        // new one. One that is shown but not loaded yet is kept.
+        if ( !Instance.IsVisible )
         {
             _Instance = new KiesNotifyBox();
         }
