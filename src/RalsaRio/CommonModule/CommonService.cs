@@ -60,7 +60,7 @@ namespace RalsaRio.CommonModule
             }
             catch
             {
-                return DateTime.Now.ToLongDateString(); ;
+                return DateTime.Now.ToLongDateString();
             }
         }
         #endregion
@@ -268,7 +268,6 @@ namespace RalsaRio.CommonModule
                 ret.AppendFormat("{0:X2}", b);
 
             }
-            ret.ToString();
 
             return ret.ToString();
         }
@@ -296,7 +295,6 @@ namespace RalsaRio.CommonModule
             CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
             cs.Write(inputByteArray, 0, inputByteArray.Length);
             cs.FlushFinalBlock();
-            StringBuilder ret = new StringBuilder();
 
             return System.Text.Encoding.Default.GetString(ms.ToArray());
         }
@@ -476,7 +474,7 @@ namespace RalsaRio.CommonModule
             try
             {
                 DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-                byte[] inputByteArry = Encoding.Default.GetBytes(inputStr);
+                byte[] inputByteArray = Encoding.Default.GetBytes(inputStr);
                 byte[] keyBytes = System.Text.Encoding.Default.GetBytes(keyStr);
 
                 //Sha算法加密
@@ -500,7 +498,7 @@ namespace RalsaRio.CommonModule
                 des.IV = sIV;
                 MemoryStream ms = new MemoryStream();
                 CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
-                cs.Write(inputByteArry, 0, inputByteArry.Length);
+                cs.Write(inputByteArray, 0, inputByteArray.Length);
                 cs.FlushFinalBlock();
                 StringBuilder ret = new StringBuilder();
                 foreach (byte b in ms.ToArray())
@@ -557,7 +555,6 @@ namespace RalsaRio.CommonModule
                 CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
                 cs.Write(inputByteArray, 0, inputByteArray.Length);
                 cs.FlushFinalBlock();
-                StringBuilder ret = new StringBuilder();
                 return Encoding.Default.GetString(ms.ToArray());
             }
             catch (Exception)
@@ -668,11 +665,11 @@ namespace RalsaRio.CommonModule
                 table.BeginLoadData();
                 foreach (DataRow r in set.Tables[0].Rows)
                 {
-                    DataRow[] chids = r.GetChildRows(r0);
-                    if (chids != null && chids.Length > 0)
+                    DataRow[] children = r.GetChildRows(r0);
+                    if (children != null && children.Length > 0)
                     {
                         object[] parent = r.ItemArray;
-                        foreach (DataRow c in chids)
+                        foreach (DataRow c in children)
                         {
                             object[] child = c.ItemArray;
                             object[] jObjs = new object[parent.Length + child.Length];
@@ -696,8 +693,8 @@ namespace RalsaRio.CommonModule
 
                     foreach (DataRow r in set.Tables[1].Rows)
                     {
-                        DataRow[] chids = r.GetChildRows(r1);
-                        if (chids == null || chids.Length == 0)
+                        DataRow[] children = r.GetChildRows(r1);
+                        if (children == null || children.Length == 0)
                         {
                             object[] child = r.ItemArray;
                             object[] jObjs = new object[table.Columns.Count];
@@ -1015,7 +1012,7 @@ namespace RalsaRio.CommonModule
             List<string> content = new List<string>();
             for (int i = 0; i < keyindex.Length; i++)
             {
-                if (keyindex[i].ToString() != "")
+                if (keyindex[i] != "")
                 {
                     content.Add(keyindex[i]);
                 }
@@ -1036,7 +1033,7 @@ namespace RalsaRio.CommonModule
         {
             int number;
             char code;
-            string tenpCode = string.Empty;
+            string checkCode = string.Empty;
 
             RandomNumberGenerator rd = RandomNumberGenerator.Create();
             byte[] randomBytes = new byte[4];
@@ -1046,15 +1043,15 @@ namespace RalsaRio.CommonModule
                 number = BitConverter.ToInt32(randomBytes, 0) & int.MaxValue;
                 if (number % 2 == 0)
                 {
-                    code = (char)('0' + (char)(number / 2 % 10));
+                    code = (char)('0' + number / 2 % 10);
                 }
                 else
                 {
-                    code = (char)('A' + (char)(number / 2 % 26));
+                    code = (char)('A' + number / 2 % 26);
                 }
-                tenpCode = tenpCode + code.ToString();
+                checkCode = checkCode + code;
             }
-            return tenpCode;
+            return checkCode;
         }
         #endregion
 
@@ -1188,10 +1185,9 @@ namespace RalsaRio.CommonModule
 
             int fromX = 0, fromY = 0;
             int orgWidth = image.Width, orgHeight = image.Height;
-            double rate = multiple;
 
-            int wid = Convert.ToInt32(System.Math.Ceiling(image.Width * rate));
-            int hei = Convert.ToInt32(System.Math.Ceiling(image.Height * rate));
+            int wid = Convert.ToInt32(System.Math.Ceiling(image.Width * multiple));
+            int hei = Convert.ToInt32(System.Math.Ceiling(image.Height * multiple));
 
             Image thumb = new Bitmap(wid, hei);
             Graphics g = Graphics.FromImage(thumb);
@@ -1278,9 +1274,9 @@ namespace RalsaRio.CommonModule
 		/// <returns></returns>
         public Image ImgScaleCut(Image image, double multiple, int StartX, int StartY, int iWidth, int iHeight)
         {
-            using (Image Scale = ImgScale(image, multiple))
+            using (Image scaled = ImgScale(image, multiple))
             {
-                return ImgCut(Scale, StartX, StartY, iWidth, iHeight);
+                return ImgCut(scaled, StartX, StartY, iWidth, iHeight);
             }
         }
         #endregion
