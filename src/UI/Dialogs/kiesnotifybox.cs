@@ -79,19 +79,11 @@ public partial class KiesNotifyBox : Window
         // An unset Width falls back to 500.
         double width = double.IsNaN( this.Width ) ? 500 : this.Width;
 
-        
-        double x, y;
-       
-
         // Aligns the window's right edge with the working-area width and makes it full height. A
         // 1920-wide area and a 500-wide window give Left 1420.
         System.Drawing.Rectangle rectangle = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
-        x =  rectangle.Width - width;
-        y=0;
-
-
-        this.Left = x;
-        this.Top = y;
+        this.Left = rectangle.Width - width;
+        this.Top = 0;
 
         this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
 
@@ -169,27 +161,27 @@ public partial class KiesNotifyBox : Window
         try
         {
             //현제 모든 생성된 아이템 컨트롤을 추출 하고. 
-            object[] _fElements = new object[ui_boxItems.Items.Count];
+            object[] containers = new object[ui_boxItems.Items.Count];
             for ( int i = 0; i < ui_boxItems.Items.Count; i++ )
             {
                 // Null for an item with no generated container. Such entries are skipped below.
-                _fElements[i] = ui_boxItems.ItemContainerGenerator.ContainerFromIndex( i );
+                containers[i] = ui_boxItems.ItemContainerGenerator.ContainerFromIndex( i );
             }
 
             //일단 ViewModel을 깔고.. 다른애들도 다시 씁시다.
-            KiesNotifyBoxVM[] _mm = new KiesNotifyBoxVM[MainVM.Items.Count];
-            MainVM.Items.CopyTo( _mm, 0 );
+            KiesNotifyBoxVM[] items = new KiesNotifyBoxVM[MainVM.Items.Count];
+            MainVM.Items.CopyTo( items, 0 );
             MainVM.Items.Clear();
-            for ( int i = 0; i < _mm.Length; i++ )
+            for ( int i = 0; i < items.Length; i++ )
             {
-                _mm[i] = null;
+                items[i] = null;
             }
-            _mm = null;
+            items = null;
 
             //생선된 컨트롤들을 Template부터 DataContext까지 싹 초기화 해준다.
-            for ( int i = 0; i < _fElements.Length; i++ )
+            for ( int i = 0; i < containers.Length; i++ )
             {
-                FrameworkElement element = _fElements[i] as FrameworkElement;
+                FrameworkElement element = containers[i] as FrameworkElement;
 
                 if ( element != null )
                 {
@@ -199,7 +191,7 @@ public partial class KiesNotifyBox : Window
                 }
                 element = null;
             }
-            _fElements = null;
+            containers = null;
         }
         catch ( System.Exception )
         {
@@ -215,8 +207,7 @@ public partial class KiesNotifyBox : Window
     /// </summary>
     public static bool Show( string message )
     {
-        string caption = string.Empty;
-        return Show( message, caption, TimeSpan.FromSeconds( Instance._MessageBoxTimeSet ), null );
+        return Show( message, string.Empty, TimeSpan.FromSeconds( Instance._MessageBoxTimeSet ), null );
     }
 
     public static bool Show( string message, string caption )
@@ -231,8 +222,7 @@ public partial class KiesNotifyBox : Window
 
     public static bool Show( string message, Action action )
     {
-        string caption = string.Empty;
-        return Show( message, caption, TimeSpan.FromSeconds( Instance._MessageBoxTimeSet ), action );
+        return Show( message, string.Empty, TimeSpan.FromSeconds( Instance._MessageBoxTimeSet ), action );
     }
 
     public static bool Show( string message, string caption, Action action )
@@ -265,17 +255,6 @@ public partial class KiesNotifyBox : Window
 
         if ( vm == null )
             return false;
-
-        if ( vm.Items != null && vm.Items.Count > 0 )
-        {
-            int _count = 0;
-
-            foreach ( KiesNotifyBoxVM msgbox in vm.Items ) //보여지는 아이템만 카운트
-            {
-                if ( msgbox.IsVisible )
-                    _count++;
-            }
-        }
 
         // Gives timer_Tick the list it counts down.
         Instance.MainVM = vm;
