@@ -104,8 +104,8 @@ public class VisualTreeSearch
         {
             // The property is looked up by name on the runtime type. The element matches only when
             // its value Equals valueToCompare; a missing property or a null value is skipped.
-            PropertyInfo pp = element.GetType().GetProperty( propertyName );
-            object value = pp == null ? null : pp.GetValue( element, null );
+            PropertyInfo property = element.GetType().GetProperty( propertyName );
+            object value = property == null ? null : property.GetValue( element, null );
             if ( value != null && value.Equals( valueToCompare ) )
                 return element;
         }

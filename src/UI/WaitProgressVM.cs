@@ -28,7 +28,7 @@ public partial class WaitProgress : UserControl
                 // gives 1.5 s, which is 15,000,000 ticks.
                 Storyboard sb = (depObj as WaitProgress).sb;
                 (sb.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[0].KeyTime = KeyTime.FromTimeSpan(new TimeSpan(0));
-                (sb.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[1].KeyTime = KeyTime.FromTimeSpan(new TimeSpan((long)((double)args.NewValue / 2 * 10000000L)));
+                (sb.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[1].KeyTime = KeyTime.FromTimeSpan(new TimeSpan((long)((double)args.NewValue / 2 * TimeSpan.TicksPerSecond)));
 
                 // Restarts the animation so the new timing takes effect, unless IsBeginStroyBoard
                 // stopped it.
@@ -110,7 +110,7 @@ public partial class WaitProgress : UserControl
             xs.Value = this.ActualWidth / 2.0 * -1;
 
             SplineDoubleKeyFrame xs2 = new SplineDoubleKeyFrame();
-            xs2.KeyTime = KeyTime.FromTimeSpan(ts.Add(new TimeSpan((long)(RepeatSpeed / 2 * 10000000L))));
+            xs2.KeyTime = KeyTime.FromTimeSpan(ts.Add(new TimeSpan((long)(RepeatSpeed / 2 * TimeSpan.TicksPerSecond))));
             // Eases in and out at both ends of each leg.
             xs2.KeySpline = new KeySpline(0.5, 0, 0.5, 1);
             xs2.Value = this.ActualWidth / 2.0;

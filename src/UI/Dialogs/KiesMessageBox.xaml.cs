@@ -186,7 +186,6 @@ namespace CommonModule.UI.Dialogs
 			// before its replacement is created.
 			if (kmb != null)
 			{
-				var kmbvm = kmb.DataContext as KiesMessageBoxVM;
 				kmb.Close();
 				kmb = null;
 			}
@@ -222,7 +221,7 @@ namespace CommonModule.UI.Dialogs
 			kmb.ShowDialog();
 			// The caller gets whatever the view model holds once ShowDialog returns; it starts as
 			// defaultResult, so that value comes back if nothing changes it.
-			return vm.MessageBoxResult; ;
+			return vm.MessageBoxResult;
 
 		}
 
