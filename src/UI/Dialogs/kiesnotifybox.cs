@@ -85,7 +85,7 @@ public partial class KiesNotifyBox : Window
         this.Left = rectangle.Width - width;
         this.Top = 0;
 
-        this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
+        this.Height = rectangle.Height;
 
         //디스패처 타이머 간격을 초로
         _MessageBoxCheckInterval = TimeSpan.FromSeconds( 0.1 ).Ticks;
